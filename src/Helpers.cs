@@ -15,23 +15,23 @@ public static class Helpers {
     }
 
     public static UInt16 ReadUInt16BE(this BinaryReader binRdr) {
-        return BitConverter.ToUInt16(binRdr.ReadBytesRequired(sizeof(UInt16)), 0);
+        return BitConverter.ToUInt16(binRdr.ReadBytesRequired(sizeof(UInt16)).Reverse(), 0);
     }
 
     public static Int16 ReadInt16BE(this BinaryReader binRdr) {
-        return BitConverter.ToInt16(binRdr.ReadBytesRequired(sizeof(Int16)), 0);
+        return BitConverter.ToInt16(binRdr.ReadBytesRequired(sizeof(Int16)).Reverse(), 0);
     }
 
     public static UInt32 ReadUInt32BE(this BinaryReader binRdr) {
-        return BitConverter.ToUInt32(binRdr.ReadBytesRequired(sizeof(UInt32)), 0);
+        return BitConverter.ToUInt32(binRdr.ReadBytesRequired(sizeof(UInt32)).Reverse(), 0);
     }
 
     public static UInt64 ReadUInt64BE(this BinaryReader binRdr) {
-        return BitConverter.ToUInt64(binRdr.ReadBytesRequired(sizeof(UInt64)), 0);
+        return BitConverter.ToUInt64(binRdr.ReadBytesRequired(sizeof(UInt64)).Reverse(), 0);
     }
 
     public static int ReadInt32BE(this BinaryReader binRdr) {
-        return BitConverter.ToInt32(binRdr.ReadBytesRequired(sizeof(Int32)), 0);
+        return BitConverter.ToInt32(binRdr.ReadBytesRequired(sizeof(Int32)).Reverse(), 0);
     }
 
     /// <summary>
